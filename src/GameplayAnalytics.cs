@@ -9,9 +9,12 @@ public class GameplayAnalytics : MonoBehaviour
 
     public void LogGameStart()
     {
+        timeStarted = DateTime.Now;
+        AnalyticsManager.addInteraction(gameName + "_Start");
     }
 
     public void LogPlaytime()
     {
+        AnalyticsManager.addInteraction(gameName + "_AVG_Playtime", (float)(DateTime.Now - timeStarted).TotalSeconds);
     }
 }

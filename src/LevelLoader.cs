@@ -29,6 +29,7 @@ public class LevelLoader : MonoBehaviour
 
     public static void LoadLevel(int levelIndex)
     {
+        nextSceneToLoad = string.Empty;
         nextSceneToLoadIndex = levelIndex;
         SceneManager.LoadScene("levelloader");
     }
