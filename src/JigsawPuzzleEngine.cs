@@ -64,7 +64,6 @@ public class JigsawPuzzleEngine : MonoBehaviour
             JigsawPuzzlePiece piece = Instantiate(piecePrefab).GetComponent<JigsawPuzzlePiece>();
             piece.transform.SetParent(board, false);
             piece.gameObject.SetActive(false);
-            piece.connections = new JigsawPuzzlePiece.ConnectionToCreate[4];
             piece.originalTex = cell;
             piece.SetPieceImage(cell);
 

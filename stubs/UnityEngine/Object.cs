@@ -192,7 +192,8 @@ namespace UnityEngine
             rt.go = go;
             go.components[0] = rt;
             Player.components[Player.components.IndexOf(this)] = rt;
-            Siblings[Siblings.IndexOf(this)] = rt;
+            int sibling = Siblings.IndexOf(this);
+            if (sibling >= 0) Siblings[sibling] = rt; // a prefab or a clone being made is in no list
             foreach (var child in children) child.parentTransform = rt;
             return rt;
         }
