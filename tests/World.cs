@@ -3,8 +3,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
-
 /// <summary>
 /// A clean world for each test: the example's build, a fresh data folder, a scene loaded and started.
 /// </summary>
