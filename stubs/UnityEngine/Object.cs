@@ -191,9 +191,9 @@ namespace UnityEngine
             var rt = new RectTransform { localPosition = localPosition, localScale = localScale, parentTransform = parentTransform, children = children };
             rt.go = go;
             go.components[0] = rt;
-            Player.components[Player.components.IndexOf(this)] = rt;
-            int sibling = Siblings.IndexOf(this);
-            if (sibling >= 0) Siblings[sibling] = rt; // a prefab or a clone being made is in no list
+            int index = Player.components.IndexOf(this), sibling = Siblings.IndexOf(this);
+            if (index >= 0) Player.components[index] = rt;   // a prefab's parts leave the list after their first frame
+            if (sibling >= 0) Siblings[sibling] = rt;         // a prefab or a clone being made is in no list
             foreach (var child in children) child.parentTransform = rt;
             return rt;
         }

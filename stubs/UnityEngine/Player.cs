@@ -87,7 +87,7 @@ namespace UnityEngine
             Resume(true);
             DestroyPending();
             if (pendingLoad >= 0) SwitchScene();
-            components.RemoveAll(c => c.destroyed);
+            components.RemoveAll(c => c.destroyed || c.go.prefab);
             Input.EndFrame();
         }
 

@@ -8,6 +8,7 @@ namespace MoreMountains.InfiniteRunnerEngine
 		public void UnPause()
 		{
 			Time.timeScale = 1;
+			Debug.Log("time scale " + Time.timeScale);
 		}
 	}
 }

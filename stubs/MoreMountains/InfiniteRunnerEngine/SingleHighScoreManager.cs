@@ -8,6 +8,7 @@ namespace MoreMountains.InfiniteRunnerEngine
 		public static void ResetHighScore()
 		{
 			HighScore = 0;
+			UnityEngine.Debug.Log("high score " + HighScore);
 		}
 	}
 }
