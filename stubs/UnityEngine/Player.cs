@@ -65,6 +65,7 @@ namespace UnityEngine
         {
             frame++;
             Time.Advance(1f / 60f);
+            var begun = operations.ToList();   // one begun during this frame progresses from the next
             foreach (var b in Live())
                 if (b.awoken && !b.started) { b.started = true; Call(b, "Start"); }
             foreach (var b in Live())
@@ -76,7 +77,7 @@ namespace UnityEngine
             }
             Animator.SendDueEvents();
             Resume(false);
-            foreach (var op in operations.ToList())
+            foreach (var op in begun)
             {
                 op.progress = Math.Min(1f, op.progress + op.step);
                 if (op.progress < 1f) continue;

@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class MenuTests
+{
+    // Notes each "attention" pulse a button's animator receives, as an animation event would.
+    class PulseLog : MonoBehaviour
+    {
+        public List<string> log;
+        void Pulsed() => log.Add(gameObject.name);
+    }
+
+    [Fact]
+    public void PulseGoesToEachButtonInTurnWrapsAndSkipsAPressedOne()
+    {
+        World.Load("_MainScene");
+        var log = new List<string>();
+        foreach (var button in World.Find<ButtonManager>().buttons)
+        {
+            button.gameObject.AddComponent<PulseLog>().log = log;
+            button.GetComponent<Animator>().AddEvent("attention", "Pulsed", 0);
+        }
+        Player.Run(12.2f); // a pulse every 3 s
+        Assert.Equal(new[] { "GigPoster", "RockTag", "CraterDash", "GigPoster" }, log);
+
+        Player.Run(2.6f);
+        Program.Click("RockTag"); // pressed just before its turn, half a second before its game opens
+        Player.Run(0.4f);
+        Assert.Equal(4, log.Count);
+        Assert.Equal("hit", World.Named("RockTag").GetComponent<Animator>().lastTrigger);
+    }
+
+    [Fact]
+    public void TapsBurstSnowUpToTheLimitWithOneSoundEachAndItMeltsAway()
+    {
+        World.Load("_MainScene");
+        var snow = World.Find<SnowburstController>();
+        int Particles() => snow.container.GetComponentsInChildren<Snowburst>().Length;
+        var counts = new List<int>();
+        var output = new StringWriter();
+        var console = Console.Out;
+        Console.SetOut(output);
+        try
+        {
+            for (int i = 0; i < 11; i++)
+            {
+                Program.Drag(new Vector2(300, 200), null);
+                counts.Add(Particles());
+            }
+        }
+        finally { Console.SetOut(console); }
+
+        // 10 a tap up to the limit of 100; the 11th tap spawns none and is silent.
+        Assert.Equal(Enumerable.Range(1, 11).Select(i => Math.Min(10 * i, 100)), counts);
+        Assert.Equal(10, output.ToString().Split('\n').Count(l => l.Trim() == "sound: snow"));
+        Player.Run(0.55f);
+        Assert.Equal(0, Particles());
+        Assert.Empty(snow.activeParticles);
+    }
+}
