@@ -23,8 +23,7 @@ namespace UnityEngine
         public override string ToString() => name;
 
         public static void Destroy(Object obj) => Player.toDestroy.Add(obj);
-        public static T Instantiate<T>(T original) where T : Object => (T)Player.Clone(original, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Player.Clone(original, parent);
+        public static T Instantiate<T>(T original) where T : Object => (T)Player.Clone(original);
         public static T FindObjectOfType<T>() where T : Object =>
             Player.components.Where(c => !c.destroyed && c.go.activeInHierarchy).OfType<T>().FirstOrDefault();
 
@@ -41,8 +40,6 @@ namespace UnityEngine
         internal bool prefab;
         internal int sceneIndex;
         public bool activeSelf { get; private set; } = true;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name, params Type[] components)
         {
@@ -155,8 +152,6 @@ namespace UnityEngine
             set => SetParent(value);
         }
 
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         public void SetParent(Transform p) => SetParent(p, true);

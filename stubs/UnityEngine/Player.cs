@@ -202,14 +202,14 @@ namespace UnityEngine
 
         // Instantiate: a copy of the hierarchy with its components, fields copied and references into the copied
         // hierarchy pointed at the copy's own parts; Awake runs on the copy.
-        internal static Object Clone(Object original, Transform parent)
+        internal static Object Clone(Object original)
         {
             var source = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<Object, Object>();
             var copy = CloneObject(source, map);
             foreach (var pair in map.ToList())
                 if (pair.Key is Component c) CopyFields(c, (Component)pair.Value, map);
-            copy.transform.SetParent(parent, false);
+            roots.Add(copy.transform);
             if (!building && copy.activeInHierarchy) AwakeAll(copy);
             return map[original];
         }
@@ -314,12 +314,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            int index = buildIndex;
-            return Player.roots.Where(t => t.go.sceneIndex == index).Select(t => t.go).ToArray();
-        }
     }
 
     public static class SceneManager

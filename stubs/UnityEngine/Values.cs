@@ -1,7 +1,6 @@
 // Stand-in of the Unity engine: value types (Vector2, Vector3, Color, Rect, Bounds), Mathf, Random, Time, Input,
 // Screen, Cursor, Application and Debug. Time and Input are driven by Player and the host.
 using System;
-using System.Globalization;
 using System.IO;
 
 namespace UnityEngine
@@ -30,14 +29,12 @@ namespace UnityEngine
 
         public override bool Equals(object other) => other is Vector2 v && this == v;
         public override int GetHashCode() => (x, y).GetHashCode();
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y);
     }
 
     public struct Vector3
     {
         public float x, y, z;
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public Vector3(float x, float y) : this(x, y, 0) { }
 
         public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 one => new Vector3(1, 1, 1);
@@ -52,7 +49,6 @@ namespace UnityEngine
 
         public override bool Equals(object other) => other is Vector3 v && this == v;
         public override int GetHashCode() => (x, y, z).GetHashCode();
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
     }
 
     public struct Color
@@ -71,8 +67,6 @@ namespace UnityEngine
             t = Mathf.Clamp01(t);
             return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
         }
-
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
     }
 
     public struct Rect
@@ -133,27 +127,25 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public Vector2 position { get; set; }
-        public TouchPhase phase { get; set; }
+        public Vector2 position { get; }
+        public TouchPhase phase { get; }
     }
 
-    // Set by the host between frames: SetMouse and SetTouches are the stand-in's own.
+    // Set by the host between frames (SetMouse is the stand-in's own); the host has a mouse and no touch screen.
     public static class Input
     {
         static bool held, heldLastFrame;
-        static Touch[] touches = new Touch[0];
 
         public static Vector3 mousePosition { get; private set; }
         public static bool GetMouseButton(int button) => button == 0 && held;
         public static bool GetMouseButtonUp(int button) => button == 0 && heldLastFrame && !held;
-        public static int touchCount => touches.Length;
-        public static Touch GetTouch(int index) => touches[index];
+        public static int touchCount => 0;
+        public static Touch GetTouch(int index) => throw new ArgumentOutOfRangeException(nameof(index));
 
         public static void SetMouse(Vector2 position, bool leftHeld) { mousePosition = position; held = leftHeld; }
-        public static void SetTouches(params Touch[] current) => touches = current;
 
         internal static void EndFrame() => heldLastFrame = held;
-        internal static void Reset() { held = heldLastFrame = false; touches = new Touch[0]; mousePosition = Vector3.zero; }
+        internal static void Reset() { held = heldLastFrame = false; mousePosition = Vector3.zero; }
     }
 
     public static class Screen
