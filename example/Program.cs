@@ -13,7 +13,7 @@ using UnityEngine.UI;
 /// </summary>
 public static class Program
 {
-    const string Usage = "commands: click NAME | tap X Y | drag X1 Y1 X2 Y2 | wait SECONDS | show | quit";
+    const string Usage = "commands: click NAME | tap X Y | drag X1 Y1 X2 Y2 | touch X1 Y1 X2 Y2 [X1 Y1 X2 Y2 ...] | wait SECONDS | show | quit";
 
     public static void Main(string[] args)
     {
@@ -50,6 +50,10 @@ public static class Program
             case "click" when w.Length == 2: Click(w[1]); return true;
             case "tap" when w.Length == 3: Drag(new Vector2(F(1), F(2)), null); return true;
             case "drag" when w.Length == 5: Drag(new Vector2(F(1), F(2)), new Vector2(F(3), F(4))); return true;
+            case "touch" when w.Length > 1 && w.Length % 4 == 1:
+                var fingers = Enumerable.Range(0, w.Length / 4).Select(k => 4 * k + 1).ToArray();
+                Touch(fingers.Select(i => new Vector2(F(i), F(i + 1))).ToArray(), fingers.Select(i => new Vector2(F(i + 2), F(i + 3))).ToArray());
+                return true;
             case "wait" when w.Length == 2: Player.Run(F(1)); return true;
             case "show" when w.Length == 1: Show(); return true;
         }
@@ -67,16 +71,23 @@ public static class Program
     }
 
     /// <summary>A tap when to is null; else a press, half a second's move to `to`, a release.</summary>
-    public static void Drag(Vector2 from, Vector2? to)
+    public static void Drag(Vector2 from, Vector2? to) =>
+        Press(new[] { from }, to == null ? null : new[] { to.Value }, (points, down) => Input.SetMouse(points[0], down));
+
+    /// <summary>Fingers down together at `from`, moved together to `to`, lifted together; a tap when none moves.</summary>
+    public static void Touch(Vector2[] from, Vector2[] to) =>
+        Press(from, from.SequenceEqual(to) ? null : to, (points, down) => Input.SetTouches(down ? points : new Vector2[0]));
+
+    static void Press(Vector2[] from, Vector2[] to, Action<Vector2[], bool> set)
     {
-        Input.SetMouse(from, true);
+        set(from, true);
         Player.Frame();
         for (int i = 0; to != null && i <= 30; i++)
         {
-            Input.SetMouse(Vector2.Lerp(from, to.Value, i / 30f), true);
+            set(from.Select((point, k) => Vector2.Lerp(point, to[k], i / 30f)).ToArray(), true);
             Player.Frame();
         }
-        Input.SetMouse(to ?? from, false);
+        set(to ?? from, false);
         Player.Frame();
     }
 

@@ -131,28 +131,32 @@ public class JigsawPuzzleEngine : MonoBehaviour
                 loose.Add(piece);
         }
 
-        // Later siblings draw on top, so the touch goes to the last piece it hits.
-        JigsawPuzzlePiece touched = null;
-        Vector2 touchPoint = Vector2.zero;
-        for (int i = loose.Count - 1; i >= 0 && touched == null; i--)
+        // A finger keeps the piece it holds while it stays on it; a free finger takes the topmost loose
+        // piece under it (later siblings draw on top) that no other finger holds.
+        JigsawPuzzlePiece[] held = new JigsawPuzzlePiece[touches.Count];
+        foreach (JigsawPuzzlePiece piece in loose)
         {
-            foreach (Vector2 touch in touches)
+            int finger = piece.GetComponent<PieceController>().touchID;
+            if (finger >= 0 && finger < touches.Count && piece.GetComponent<Draggable2D>().CheckTouchInput(touches[finger]))
+                held[finger] = piece;
+        }
+        for (int t = 0; t < touches.Count; t++)
+        {
+            for (int i = loose.Count - 1; i >= 0 && held[t] == null; i--)
             {
-                if (loose[i].GetComponent<Draggable2D>().CheckTouchInput(touch))
-                {
-                    touched = loose[i];
-                    touchPoint = touch;
-                    break;
-                }
+                if (System.Array.IndexOf(held, loose[i]) < 0 && loose[i].GetComponent<Draggable2D>().CheckTouchInput(touches[t]))
+                    held[t] = loose[i];
             }
         }
 
         foreach (JigsawPuzzlePiece piece in loose)
         {
             Draggable2D drag = piece.GetComponent<Draggable2D>();
-            if (piece == touched)
+            int finger = System.Array.IndexOf(held, piece);
+            piece.GetComponent<PieceController>().touchID = finger;
+            if (finger >= 0)
             {
-                drag.ProcessTouchInput(touchPoint);
+                drag.ProcessTouchInput(touches[finger]);
                 continue;
             }
 

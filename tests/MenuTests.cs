@@ -61,4 +61,21 @@ public class MenuTests
         Assert.Equal(0, Particles());
         Assert.Empty(snow.activeParticles);
     }
+
+    [Fact]
+    public void ATwoFingerTapBurstsSnowAtBothPointsWithOneSound()
+    {
+        World.Load("_MainScene");
+        var snow = World.Find<SnowburstController>();
+        var points = new[] { new Vector2(500, 500), new Vector2(1400, 300) };
+        var output = new StringWriter();
+        var console = Console.Out;
+        Console.SetOut(output);
+        try { Program.Touch(points, points); }
+        finally { Console.SetOut(console); }
+
+        foreach (var point in points)
+            Assert.Equal(10, snow.activeParticles.Count(p => Vector2.Distance(p.transform.position, point) < 50));
+        Assert.Equal(1, output.ToString().Split('\n').Count(l => l.Trim() == "sound: snow"));
+    }
 }

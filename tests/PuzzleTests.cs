@@ -76,6 +76,24 @@ public class PuzzleTests
     }
 
     [Fact]
+    public void TwoFingersDragTwoPiecesOntoTheirSlotsInOneMove()
+    {
+        var engine = Board();
+        var first = engine.pieceGrid[0, 0];
+        var second = engine.pieceGrid[2, 1];
+        first.transform.position = new Vector2(200, 900);
+        second.transform.position = new Vector2(1700, 900);
+        first.transform.SetAsLastSibling();
+        second.transform.SetAsLastSibling();
+
+        Program.Touch(new[] { new Vector2(200, 900), new Vector2(1700, 900) }, new[] { Slot(engine, 0, 0), Slot(engine, 2, 1) });
+        Player.Run(1);
+        Assert.Equal(JigsawPuzzlePiece.State.Placed, first.state);
+        Assert.Equal(JigsawPuzzlePiece.State.Placed, second.state);
+        Assert.Equal("2/6", engine.piecesPlacedCounter.text);
+    }
+
+    [Fact]
     public void AllSixPlacedSolveThePuzzleOnce()
     {
         var engine = Board();

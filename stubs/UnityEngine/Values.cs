@@ -127,25 +127,34 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public Vector2 position { get; }
-        public TouchPhase phase { get; }
+        public Vector2 position { get; internal set; }
+        public TouchPhase phase { get; internal set; }
     }
 
-    // Set by the host between frames (SetMouse is the stand-in's own); the host has a mouse and no touch screen.
+    // Set by the host between frames (SetMouse and SetTouches are the stand-in's own); fingers don't move the mouse.
     public static class Input
     {
         static bool held, heldLastFrame;
+        static Vector2[] fingers = new Vector2[0], fingersLastFrame = new Vector2[0];
 
         public static Vector3 mousePosition { get; private set; }
         public static bool GetMouseButton(int button) => button == 0 && held;
         public static bool GetMouseButtonUp(int button) => button == 0 && heldLastFrame && !held;
-        public static int touchCount => 0;
-        public static Touch GetTouch(int index) => throw new ArgumentOutOfRangeException(nameof(index));
+        // Finger i is the i-th point set: Began on its first frame, Moved or Stationary while it stays down,
+        // Ended at its last point on the frame it is lifted, then gone.
+        public static int touchCount => Math.Max(fingers.Length, fingersLastFrame.Length);
+        public static Touch GetTouch(int index)
+        {
+            if (index >= fingers.Length) return new Touch { position = fingersLastFrame[index], phase = TouchPhase.Ended };
+            if (index >= fingersLastFrame.Length) return new Touch { position = fingers[index], phase = TouchPhase.Began };
+            return new Touch { position = fingers[index], phase = fingers[index] == fingersLastFrame[index] ? TouchPhase.Stationary : TouchPhase.Moved };
+        }
 
         public static void SetMouse(Vector2 position, bool leftHeld) { mousePosition = position; held = leftHeld; }
+        public static void SetTouches(params Vector2[] positions) => fingers = positions;
 
-        internal static void EndFrame() => heldLastFrame = held;
-        internal static void Reset() { held = heldLastFrame = false; mousePosition = Vector3.zero; }
+        internal static void EndFrame() { heldLastFrame = held; fingersLastFrame = fingers; }
+        internal static void Reset() { held = heldLastFrame = false; mousePosition = Vector3.zero; fingers = fingersLastFrame = new Vector2[0]; }
     }
 
     public static class Screen
