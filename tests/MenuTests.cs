@@ -41,22 +41,18 @@ public class MenuTests
         var snow = World.Find<SnowburstController>();
         int Particles() => snow.container.GetComponentsInChildren<Snowburst>().Length;
         var counts = new List<int>();
-        var output = new StringWriter();
-        var console = Console.Out;
-        Console.SetOut(output);
-        try
+        int sounds = SnowSounds(() =>
         {
             for (int i = 0; i < 11; i++)
             {
                 Program.Drag(new Vector2(300, 200), null);
                 counts.Add(Particles());
             }
-        }
-        finally { Console.SetOut(console); }
+        });
 
         // 10 a tap up to the limit of 100; the 11th tap spawns none and is silent.
         Assert.Equal(Enumerable.Range(1, 11).Select(i => Math.Min(10 * i, 100)), counts);
-        Assert.Equal(10, output.ToString().Split('\n').Count(l => l.Trim() == "sound: snow"));
+        Assert.Equal(10, sounds);
         Player.Run(0.55f);
         Assert.Equal(0, Particles());
         Assert.Empty(snow.activeParticles);
@@ -68,14 +64,21 @@ public class MenuTests
         World.Load("_MainScene");
         var snow = World.Find<SnowburstController>();
         var points = new[] { new Vector2(500, 500), new Vector2(1400, 300) };
-        var output = new StringWriter();
-        var console = Console.Out;
-        Console.SetOut(output);
-        try { Program.Touch(points, points); }
-        finally { Console.SetOut(console); }
+        int sounds = SnowSounds(() => Program.Touch(points, points));
 
         foreach (var point in points)
             Assert.Equal(10, snow.activeParticles.Count(p => Vector2.Distance(p.transform.position, point) < 50));
-        Assert.Equal(1, output.ToString().Split('\n').Count(l => l.Trim() == "sound: snow"));
+        Assert.Equal(1, sounds);
+    }
+
+    // How many times the snow's sound plays while the action runs.
+    static int SnowSounds(Action action)
+    {
+        var output = new StringWriter();
+        var console = Console.Out;
+        Console.SetOut(output);
+        try { action(); }
+        finally { Console.SetOut(console); }
+        return output.ToString().Split('\n').Count(l => l.Trim() == "sound: snow");
     }
 }
