@@ -154,9 +154,9 @@ public class AnalyticsManager : MonoBehaviour
                 continue;
 
             string xml = generateXml(entry.Key, entry.Value);
-            saveReport(entry.Key, ANALYTICS_FOLDER, xml);
-
-            savedReportKeys.Add(entry.Key);
+            // An hour that could not be written stays in reportMap, to be saved again or kept on quit.
+            if (saveReport(entry.Key, ANALYTICS_FOLDER, xml))
+                savedReportKeys.Add(entry.Key);
         }
         return null;
     }
@@ -347,7 +347,7 @@ public class AnalyticsManager : MonoBehaviour
     }
 
     private static Dictionary<System.DateTime, Dictionary<string, AnalyticsReportData>> reportMapCopy;
-    public void saveReport(DateTime date, string folder, string xml)
+    public bool saveReport(DateTime date, string folder, string xml)
     {
         string path = System.IO.Path.Combine(Application.dataPath, folder);
         path = System.IO.Path.Combine(path, date.ToString("yyyy-MM-dd-HH-mm") + ".xml");
@@ -357,6 +357,7 @@ public class AnalyticsManager : MonoBehaviour
             try
             {
                 System.IO.File.WriteAllText(path, xml);
+                return true;
             }
             catch (System.Exception ex)
             {
@@ -364,6 +365,7 @@ public class AnalyticsManager : MonoBehaviour
                 Debug.LogException(ex);
             }
         }
+        return false;
     }
 
     /// <summary>

@@ -13,7 +13,8 @@ public class GameManager : MonoBehaviour {
 	public static GameManager Instance {
 		get {
 			if (_instance == null) {
-				_instance = new GameManager ();
+				_instance = new GameObject ("GameManager").AddComponent<GameManager> ();
+				DontDestroyOnLoad (_instance);
 			}
 			return _instance;
 		}

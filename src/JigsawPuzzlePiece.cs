@@ -252,6 +252,7 @@ public class JigsawPuzzlePiece : MonoBehaviour {
                 texture.SetPixel(posX + w, posY + h, textureColor);
             }
         }
+        Destroy(connectionTex);
     }
 
     /// <summary>
@@ -276,6 +277,7 @@ public class JigsawPuzzlePiece : MonoBehaviour {
                 texture.SetPixel(posX + w, posY + h, sourceColor);
             }
         }
+        Destroy(connectionTex);
     }
 
     public int GetWidthOfConnectionSprite(Gender gender, Cardinal cardinal)
@@ -284,6 +286,7 @@ public class JigsawPuzzlePiece : MonoBehaviour {
         Texture2D tex = GetConnectionToSize(gender, cardinal);
 
         width = tex.width;
+        Destroy(tex);
 
         return width;
     }
@@ -294,6 +297,7 @@ public class JigsawPuzzlePiece : MonoBehaviour {
         Texture2D tex = GetConnectionToSize(gender, cardinal);
 
         height = tex.height;
+        Destroy(tex);
 
         return height;
     }
@@ -334,7 +338,7 @@ public class JigsawPuzzlePiece : MonoBehaviour {
     {
         Texture2D result = GetConnection(gender, cardinal);
         // A new texture is made on every call, so the width and height helpers each build and
-        // scale one.
+        // scale one; each caller destroys it when done.
         Texture2D temp = new Texture2D(result.width, result.height);
         temp.SetPixels(result.GetPixels());
         temp.Apply();

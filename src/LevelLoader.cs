@@ -78,6 +78,8 @@ public class LevelLoader : MonoBehaviour
         }
 
         loadingBar.color = Color.green;
+        // The single-mode load unloads this scene; kept, the loader sees the load done and raises OnLevelLoaded.
+        DontDestroyOnLoad(transform.root.gameObject);
 
         do
         {
@@ -87,5 +89,6 @@ public class LevelLoader : MonoBehaviour
         while (!loadOperation.isDone);
 
         LoadSceneComplete();
+        Destroy(transform.root.gameObject);
     }
 }

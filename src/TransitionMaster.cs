@@ -29,6 +29,7 @@ public class TransitionMaster : MonoBehaviour
         if (instance == null) instance = this;
         else if (instance != this) Destroy(gameObject);
         DontDestroyOnLoad(gameObject);
+        hasAnimator = GetComponent<Animator>() != null;
 
         // Build index 0 is the home scene, where the logo is shown and the home button hidden;
         // elsewhere the button animates in.
@@ -43,7 +44,6 @@ public class TransitionMaster : MonoBehaviour
             StartCoroutine(HomeButtonEntranceCoroutine());
 
         }
-        hasAnimator = GetComponent<Animator>() != null;
         SetState(State.None);
     }
 

@@ -119,6 +119,23 @@ public class AnalyticsTests : IDisposable
     }
 
     [Fact]
+    public void AnHourThatCouldNotBeSavedGoesToTempOnQuit()
+    {
+        DateTime hour = LeaveTempHour();
+        StartManager(true);
+        Directory.Delete(Folder("Analytics"));   // the save fails
+        Player.Frame();
+        Player.Quit();
+
+        Assert.Contains("<value>3</value><length>2</length>", File.ReadAllText(Path.Combine(Folder("Analytics_Temp"), ReportName(hour))));
+
+        StartManager(true);   // the next run merges it back and saves it
+        Player.Frame();
+        Player.Quit();
+        Assert.True(File.Exists(Path.Combine(Folder("Analytics"), ReportName(hour))));
+    }
+
+    [Fact]
     public void QuitWritesOpenHoursToTempWithRawValues()
     {
         StartManager(false);

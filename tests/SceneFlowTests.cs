@@ -23,7 +23,6 @@ public class SceneFlowTests
     public void MenuButtonOpensItsGameThroughTheLoadingBar()
     {
         World.Load("_MainScene");
-        GameManager.Instance.setCurrentScene(GameScene._MainScene);   // the singleton outlives the world
         int loaded = 0;
         Action count = () => loaded++;
         var bar = new List<Color>();

@@ -9,9 +9,10 @@ public class StateTests
     [Fact]
     public void GameManagerAnnouncesOnlyRealChangesAndResetsSilently()
     {
-        var gm = new GameManager();
+        Player.Reset();
+        var gm = GameManager.Instance;   // each access must reach the same manager and its listeners
         int announced = 0;
-        gm.OnStateChange += () => announced++;
+        GameManager.Instance.OnStateChange += () => announced++;
         gm.SetGameState(StateType.GameState);
         gm.SetGameState(StateType.GameState);
         Assert.Equal(1, announced);

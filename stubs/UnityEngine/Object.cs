@@ -13,8 +13,8 @@ namespace UnityEngine
 
         public virtual string name { get; set; }
 
-        // Unity's null: a destroyed object compares equal to null and is false.
-        internal static bool IsNull(Object o) => o is null || o.destroyed;
+        // Unity's null: a destroyed object, or a component made with new and on no GameObject, compares equal to null and is false.
+        internal static bool IsNull(Object o) => o is null || o.destroyed || o is Component { go: null };
         public static bool operator ==(Object a, Object b) => IsNull(a) ? IsNull(b) : !IsNull(b) && ReferenceEquals(a, b);
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => !IsNull(o);
@@ -30,7 +30,7 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target)
         {
             var go = target as GameObject ?? ((Component)target).gameObject;
-            go.transform.Root.go.sceneIndex = Player.DontDestroyOnLoadScene;
+            go.transform.root.go.sceneIndex = Player.DontDestroyOnLoadScene;
         }
     }
 
@@ -175,7 +175,7 @@ namespace UnityEngine
         }
 
         internal List<Transform> Siblings => parent == null ? Player.roots : parent.children;
-        internal Transform Root => parent == null ? this : parent.Root;
+        public Transform root => parent == null ? this : parent.root;
 
         public void SetAsFirstSibling() { Siblings.Remove(this); Siblings.Insert(0, this); }
         public void SetAsLastSibling() { Siblings.Remove(this); Siblings.Add(this); }
